@@ -205,12 +205,13 @@ namespace GartaNor
 				Log.S($"Found Asset Bundle NAMED: {file}\r\n");
 				try
 				{
-					// Exceptions from loading are swallowed, so a file that is not a bundle does
-					// not stop the loop.
+					// Exceptions from loading are swallowed and leave no assets to sort, so a file
+					// that is not a bundle adds nothing and does not stop the loop.
 					GartaNor.unsorted = LoadAssets.LoadBundle(this, file).LoadAllAssets<GameObject>();
 				}
 				catch
 				{
+					GartaNor.unsorted = new GameObject[0];
 				}
 				Log.S($"Bundle Has {GartaNor.unsorted.Length} Assets\r\n");
 				Log.V("\r\nASSET LIST:");
