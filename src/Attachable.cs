@@ -33,10 +33,15 @@ namespace GartaNor
 				if (!save.started)
 					save.FStart();
 			}
+			// The game's generator is put back after this one draw, so later random outcomes in
+			// the game do not follow from the save ID.
+			Random.State state = Random.state;
 			Random.InitState(save.idInSave);
+			float chance = Random.Range(0f, 1f);
+			Random.state = state;
 			// About 31 in 32 items get a badge, and seeding with the save ID fixes the outcome for
 			// each item.
-			if (Random.Range(0f, 1f) < 0.96875f)
+			if (chance < 0.96875f)
 			{
 				if (name.Contains("Polip"))
 				{

@@ -160,11 +160,10 @@ namespace GartaNor
 							{
 								if (StringCheck(array[i], option.Name))
 								{
+									option.Value = option.DefaultValue;
 									foreach (string op in option.Options)
 										if (StringCheck(array[i], op))
 											option.Value = op;
-										else
-											option.Value = option.DefaultValue;
 								}
 							}
 

@@ -188,6 +188,11 @@ namespace UnityEngine
 	{
 		static System.Random random = new System.Random();
 
+		/// <summary>Holds the generator itself, which InitState replaces rather than changes.</summary>
+		public struct State { internal System.Random random; }
+
+		public static State state { get => new State { random = random }; set => random = value.random; }
+
 		public static void InitState(int seed) => random = new System.Random(seed);
 
 		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);

@@ -85,6 +85,11 @@ public class ModTests
 		Load(Version + "Crate Spawn Min = 9\nCrate Spawn Max = 4");
 		Assert.Equal(4, GartaNor.GartaNor.crateSpawnMin.Value);
 
+		Setting style = new Setting { Name = "Badge Style", Type = SettingType.String, Options = new[] { "Shiny", "Matte" }, DefaultValue = "Matte" };
+		Load(Version + "Badge Style = Shiny");
+		Settings.settingsList.Remove(style);
+		Assert.Equal("Shiny", style.Value);
+
 		Load("Version: 1.2\nCrate Spawn Max = 9");
 		Assert.StartsWith("Version: 1.3\r\n", File.ReadAllText(settingsFile));
 		Assert.Equal(5, GartaNor.GartaNor.crateSpawnMax.Value);
@@ -205,6 +210,10 @@ public class ModTests
 		Load(Version + "Crate Spawn Min = 1\nCrate Spawn Max = 0", "One: Pin, A1");
 		mainscript.M.spawned.Clear();
 		Object.Instantiate(itemdatabase.d.gbox01.GetComponent<breakablescript>().reducedGib);
+		Assert.Empty(mainscript.M.spawned);
+
+		Load(Version + "Crate Spawn Min = 1\nCrate Spawn Max = 1");
+		itemdatabase.d.gbox01.GetComponent<breakablescript>().Gib.transform.GetChild(0).GetComponent<CrateSpawn>().Start();
 		Assert.Empty(mainscript.M.spawned);
 	}
 }
