@@ -19,18 +19,9 @@ namespace UnityEngine
 		{
 			GameObject clone = Clone(original as GameObject);
 			clone.name = original.name + "(Clone)";
-			// As the engine does before the clone's first frame; a failing Start is logged, not thrown.
+			// As the engine does before the clone's first frame.
 			foreach (MonoBehaviour behaviour in clone.transform.GetComponentsInChildren<MonoBehaviour>())
-			{
-				try
-				{
-					behaviour.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(behaviour, null);
-				}
-				catch (TargetInvocationException e)
-				{
-					Console.Error.WriteLine(e.InnerException);
-				}
-			}
+				behaviour.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(behaviour, null);
 			return clone as T;
 		}
 
