@@ -28,7 +28,7 @@ namespace GartaNor
 		public void Start()
 		{
 			// Calls FStart if the save script has not started yet, before idInSave is read below.
-			if (base.gameObject.TryGetComponent<tosaveitemscript>(out save))
+			if (gameObject.TryGetComponent<tosaveitemscript>(out save))
             {
 				if (!save.started)
 					save.FStart();
@@ -55,7 +55,7 @@ namespace GartaNor
                 }
 				if (ListSelect(this.attachable).Count > 0)
 				{
-					this.tach = base.gameObject.GetComponent<attachablescript>();
+					this.tach = gameObject.GetComponent<attachablescript>();
 					RemoveStuff();
 					// A separate System.Random with the same seed picks the index. The choice
 					// therefore repeats across loads only while the pool keeps the same members in
@@ -110,10 +110,10 @@ namespace GartaNor
 
 				case 2:
 					transform.GetChild(0).GetComponent<Collider>().enabled = false;
-					MeshRenderer[] renderersArray = transform.GetChild(1).GetComponentsInChildren<MeshRenderer>();
-					foreach (MeshRenderer _Renderer in renderersArray)
+					MeshRenderer[] renderers = transform.GetChild(1).GetComponentsInChildren<MeshRenderer>();
+					foreach (MeshRenderer meshRenderer in renderers)
 					{
-						_Renderer.enabled = false;
+						meshRenderer.enabled = false;
 					}
 					transform.GetChild(2).GetComponent<MeshRenderer>().enabled = false;
 					break;
@@ -170,10 +170,10 @@ namespace GartaNor
 				if (this.badge.transform.GetChild(i).name.Contains("Collision") && this.badge.transform.GetChild(i).GetComponent<layerScript>() == null)
 				{
 					this.colliders.Add(this.badge.transform.GetChild(i).GetComponent<Collider>());
-					layerScript objA = this.badge.transform.GetChild(i).gameObject.AddComponent<layerScript>();
-					objA.FStart();					
-					objA.p = this.transform.GetComponent<pickupable>();
-					this.layers.Add(objA);
+					layerScript layer = this.badge.transform.GetChild(i).gameObject.AddComponent<layerScript>();
+					layer.FStart();					
+					layer.p = this.transform.GetComponent<pickupable>();
+					this.layers.Add(layer);
 				}
 			}
 			this.transform.GetComponent<pickupable>().cols = this.layers.ToArray();
