@@ -161,10 +161,10 @@ namespace GartaNor
 
 			// Item IDs of the eight attachables. The position in this array matches badge number 1
 			// to 8 and the IDs AssetLoad adds to attachableSpawnList.
-			int[] array = { 54, 55, 56, 57, 58, 59, 93, 102 };
-			for (int i = 0; i < array.Length; i++)
+			int[] itemIds = { 54, 55, 56, 57, 58, 59, 93, 102 };
+			for (int i = 0; i < itemIds.Length; i++)
 			{
-				GameObject attachable = itemdatabase.d.items[array[i]];
+				GameObject attachable = itemdatabase.d.items[itemIds[i]];
 				// Added to the database prefab itself, so every instance created afterwards
 				// carries Attachable and swaps its look in Start.
 				attachable.AddComponent<Attachable>();
@@ -217,8 +217,8 @@ namespace GartaNor
 				Log.V("\r\nASSET LIST:");
 				foreach (GameObject obj in GartaNor.unsorted)
 				{
-					string text = obj.name;
-					Log.V($"-{text}");
+					string badgeName = obj.name;
+					Log.V($"-{badgeName}");
 
 					// Name markers gate each badge on a setting. A '!' needs NSFW, and also words
 					// when '&' is present. Then '+' needs extraColours, '=' extraTextColours, '#'
@@ -226,18 +226,18 @@ namespace GartaNor
 					// marker always load. The clauses are OR-ed, so a name holding both '+' and
 					// '#' loads if either setting is on.
 					if (
-						(text.Contains("!") && text.Contains("&")    && (bool)GartaNor.words.Value == true && (bool)GartaNor.NSFW.Value == true) ||
-						(text.Contains("!") && !text.Contains("&")   && (bool)GartaNor.NSFW.Value == true) ||
-						(text.Contains("+") && (bool)GartaNor.extraColours.Value == true) ||
-						(text.Contains("=") && (bool)GartaNor.extraTextColours.Value == true) ||
-						(text.Contains("#") && (bool)GartaNor.mods.Value == true) ||
-						(text.Contains("~") && (bool)GartaNor.misc.Value == true) ||
-						(text.Contains("$") && (bool)GartaNor.names.Value == true) ||
-						(text.Contains("&") && !text.Contains("!") && (bool)GartaNor.words.Value == true) ||
-						(!text.Contains("!") && !text.Contains("+") && !text.Contains("=") && !text.Contains("#") && !text.Contains("~") && !text.Contains("$") && !text.Contains("&")))
+						(badgeName.Contains("!") && badgeName.Contains("&")    && (bool)GartaNor.words.Value == true && (bool)GartaNor.NSFW.Value == true) ||
+						(badgeName.Contains("!") && !badgeName.Contains("&")   && (bool)GartaNor.NSFW.Value == true) ||
+						(badgeName.Contains("+") && (bool)GartaNor.extraColours.Value == true) ||
+						(badgeName.Contains("=") && (bool)GartaNor.extraTextColours.Value == true) ||
+						(badgeName.Contains("#") && (bool)GartaNor.mods.Value == true) ||
+						(badgeName.Contains("~") && (bool)GartaNor.misc.Value == true) ||
+						(badgeName.Contains("$") && (bool)GartaNor.names.Value == true) ||
+						(badgeName.Contains("&") && !badgeName.Contains("!") && (bool)GartaNor.words.Value == true) ||
+						(!badgeName.Contains("!") && !badgeName.Contains("+") && !badgeName.Contains("=") && !badgeName.Contains("#") && !badgeName.Contains("~") && !badgeName.Contains("$") && !badgeName.Contains("&")))
 					{
-						string text2 = "";
-						int num;
+						string digits = "";
+						int number;
 						// The badge number is every digit in the second child's name joined
 						// together. A child named x3 gives 3. One named a1b2 gives 12, which
 						// ListSort rejects. A name with no digits fails TryParse, and that badge
@@ -248,13 +248,13 @@ namespace GartaNor
 							char c = name[i];
 							if (char.IsDigit(c))
 							{
-								text2 += c.ToString();
+								digits += c;
 							}
 						}
-						if (int.TryParse(text2, out num))
+						if (int.TryParse(digits, out number))
 						{
-							Log.V($"Attachable # {num}");
-							ListSort(num, obj);
+							Log.V($"Attachable # {number}");
+							ListSort(number, obj);
 							// Counts every parsed number, including ones ListSort rejects, so it
 							// can exceed the sum of the pool counts.
 							count++;
