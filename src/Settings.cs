@@ -74,43 +74,43 @@ namespace GartaNor
 				if (option.Type == SettingType.Key) option.Value = 0;
 			}
 
-			string[] array = File.ReadAllLines(file);
-			for (int i = 0; i < array.Length; i++)
+			string[] lines = File.ReadAllLines(file);
+			for (int i = 0; i < lines.Length; i++)
 			{
 				// Any line containing // is skipped whole, which is how Read ignores the
 				// description lines written by DefaultSettings.
-				if (array[i].Contains("//") || array[i] == "\r\n")
+				if (lines[i].Contains("//") || lines[i] == "\r\n")
 				{
 
 				}
 				else
 				{
 
-					if (array[i].ToLower().Contains("version"))
+					if (lines[i].ToLower().Contains("version"))
 					{
-						string V1 = String.Empty;
-						foreach (char c in array[i])
+						string fileDigits = String.Empty;
+						foreach (char c in lines[i])
 						{
 							if (Char.IsDigit(c))
 							{
-								V1 += c;
+								fileDigits += c;
 							}
 						}
-						if (!String.IsNullOrEmpty(V1))
+						if (!String.IsNullOrEmpty(fileDigits))
 						{
-							string V2 = String.Empty;
+							string modDigits = String.Empty;
 							foreach (char c in new GartaNor().Version)
 							{
 								if (Char.IsDigit(c))
 								{
-									V2 += c;
+									modDigits += c;
 								}
 							}
 
-							int.TryParse(V1, out int V1Version);
-							int.TryParse(V2, out int V2Version);
+							int.TryParse(fileDigits, out int fileVersion);
+							int.TryParse(modDigits, out int modVersion);
 
-							if (V1Version == V2Version)  
+							if (fileVersion == modVersion)  
 							{
 								this.versionCheck = true;
 							}
@@ -119,12 +119,12 @@ namespace GartaNor
 					// The word true anywhere on the line, in any case, switches on the bool
 					// settings whose names the line contains. DefaultValue is written as True or
 					// False, which matches here.
-					bool activate = array[i].ToLower().Contains("true");
+					bool activate = lines[i].ToLower().Contains("true");
 
-					if (StringCheck(array[i], "debug") && activate)
+					if (StringCheck(lines[i], "debug") && activate)
 						debug = true;
 
-					if (StringCheck(array[i], "verbose") && activate)
+					if (StringCheck(lines[i], "verbose") && activate)
 						debugVerbose = true;
 
 					if (settingsList.Count != 0)
@@ -132,12 +132,12 @@ namespace GartaNor
 						foreach (Setting option in settingsList)
 						{							
 							if (option.Type == SettingType.Bool)
-								if (StringCheck(array[i], option.Name) && activate)
+								if (StringCheck(lines[i], option.Name) && activate)
 									option.Value = true;
 
 							if (option.Type == SettingType.Int)
 							{
-								if (StringCheck(array[i], option.Name))
+								if (StringCheck(lines[i], option.Name))
 								{
 									string holder = string.Empty;
 									int number = 0;
@@ -145,7 +145,7 @@ namespace GartaNor
 									// All digits on the line are joined, so Crate Spawn Max = 5
 									// gives 5. A minus sign is dropped, and a line with no digits
 									// leaves 0.
-									foreach (char c in array[i])
+									foreach (char c in lines[i])
 									{
 										if (char.IsDigit(c))
 											holder += c;
@@ -158,23 +158,23 @@ namespace GartaNor
 
 							if (option.Type == SettingType.String)
 							{
-								if (StringCheck(array[i], option.Name))
+								if (StringCheck(lines[i], option.Name))
 								{
 									option.Value = option.DefaultValue;
 									foreach (string op in option.Options)
-										if (StringCheck(array[i], op))
+										if (StringCheck(lines[i], op))
 											option.Value = op;
 								}
 							}
 
 							if (option.Type == SettingType.Key)
 							{
-								if (StringCheck(array[i], option.Name))
+								if (StringCheck(lines[i], option.Name))
 								{
 									string holder = string.Empty;
 									int number = 0;
 
-									foreach (char c in array[i])
+									foreach (char c in lines[i])
 									{
 										if (char.IsDigit(c))
 											holder += c;
@@ -217,11 +217,11 @@ namespace GartaNor
 				{
 					case SettingType.String:
 						string options = String.Empty;
-						int optionsLength = option.Options.Length - 1;
-						for (int y = 0; y <= optionsLength; y++)
+						int lastOption = option.Options.Length - 1;
+						for (int y = 0; y <= lastOption; y++)
 						{
 							options += option.Options[y];
-							if (y != optionsLength)
+							if (y != lastOption)
 								options += ", ";
 							else
 								options += ".";
