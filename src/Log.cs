@@ -19,22 +19,22 @@ namespace GartaNor
 		public static void S(string s)
 		{
 			if (Settings.debug)
-				File.AppendAllText(@file, s + "\r\n");
+				File.AppendAllText(file, s + "\r\n");
 		}
 		public static void V(string s)
 		{
 			if (Settings.debugVerbose && Settings.debug)
-				File.AppendAllText(@file, s + "\r\n");
+				File.AppendAllText(file, s + "\r\n");
 		}
 		public static void Erase()
 		{
 			if (Settings.debug)
-				File.WriteAllText(@file, "");
+				File.WriteAllText(file, "");
 		}
 		public static void Erase(string s)
 		{
 			if (Settings.debug)
-				File.WriteAllText(@file, s + "\r\n");
+				File.WriteAllText(file, s + "\r\n");
 		}
 		public static void Init()
         {
