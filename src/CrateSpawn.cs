@@ -17,8 +17,7 @@ namespace GartaNor
 			for (int i = 0; i < badgeAmount && GartaNor.attachableSpawnList.Count > 0; i++)
 			{
 				int index = Random.Range(0, GartaNor.attachableSpawnList.Count);
-				GameObject spawned = itemdatabase.d.items[GartaNor.attachableSpawnList[index]];
-				spawned = Instantiate<GameObject>(spawned, this.transform.position + new Vector3(0, 0.5f, 0), this.transform.rotation);
+				GameObject spawned = Instantiate<GameObject>(itemdatabase.d.items[GartaNor.attachableSpawnList[index]], this.transform.position + new Vector3(0, 0.5f, 0), this.transform.rotation);
 				mainscript.M.PostSpawn(spawned);
 			}
 		}
